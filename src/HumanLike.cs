@@ -141,17 +141,14 @@ public class HumanLike : MonoBehaviour
     void Update()
     {
         UpdatePlayMode();
-        // RayNum is refreshed only after this check, so an agent that sees zero rays skips every
-        // later frame and stops reading the manager.
-        if(RayNum <= 0)
-        {
-            return;
-        }
-
         RayDistance = HumanLikeManager.Instance.RayDistance;
         RayNum = HumanLikeManager.Instance.RayNum;
         RayStartRadius = HumanLikeManager.Instance.RayStartRaduis;
         MoveSpeed = HumanLikeManager.Instance.MoveSpeed;
+        if(RayNum <= 0)
+        {
+            return;
+        }
 
         // Reallocated whenever the ray count changes, so CheckPoints.Length always equals RayNum
         // below.
