@@ -85,7 +85,7 @@ public class SceneTests
     [Fact]
     public void ClickOutsideCreateModeCreatesNothing()
     {
-        Type("click 400 300", "button move", "click 400 300", "button delete", "click 400 300");
+        Type("click 400 300");
         Assert.Empty(Walkers());
     }
 

@@ -19,8 +19,8 @@ namespace UnityEngine
         {
             Input.NextFrame();
             var scripts = GameObject.All.Where(o => o.activeInHierarchy).SelectMany(o => o.Components.OfType<MonoBehaviour>()).ToList();
-            foreach (var script in scripts.Where(s => !s.Awoken).ToList()) { script.Awoken = true; Call(script, "Awake"); }
-            foreach (var script in scripts.Where(s => !s.Started).ToList()) { script.Started = true; Call(script, "Start"); }
+            foreach (var script in scripts.Where(s => !s.Awoken)) { script.Awoken = true; Call(script, "Awake"); }
+            foreach (var script in scripts.Where(s => !s.Started)) { script.Started = true; Call(script, "Start"); }
             foreach (var script in scripts) { Call(script, "Update"); }
             foreach (var script in scripts) { Call(script, "LateUpdate"); }
             foreach (var obj in Doomed.ToList()) { Remove(obj); }

@@ -24,8 +24,6 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj) { Engine.Destroy((GameObject)obj); }
-
-        public override string ToString() { return name; }
     }
 
     public class Component : Object

@@ -16,7 +16,7 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
     }
 
     public struct RaycastHit
@@ -53,7 +53,7 @@ namespace UnityEngine
             direction = direction.normalized;
             var nearest = maxDistance;
             var colliders = GameObject.All.Where(o => o.activeInHierarchy && (layerMask & 1 << o.layer) != 0).SelectMany(o => o.Components.OfType<Collider>());
-            foreach (var collider in colliders.ToList())
+            foreach (var collider in colliders)
             {
                 var distance = collider.Cast(origin, direction, radius);
                 if (distance >= 0 && distance <= nearest)
