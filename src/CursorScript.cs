@@ -86,7 +86,7 @@ public class CursorScript : MonoBehaviour
         }
 	}
 
-	private void ActiveCursor()
+	private void ActivateCursor()
 	{
 		if(CursorBody == null)
 		{
@@ -95,7 +95,7 @@ public class CursorScript : MonoBehaviour
 		CursorBody.SetActive(true);
 	}
 
-	private void DiactiveCursor()
+	private void DeactivateCursor()
 	{
 		if (CursorBody == null)
 		{

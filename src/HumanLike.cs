@@ -143,7 +143,7 @@ public class HumanLike : MonoBehaviour
         UpdatePlayMode();
         RayDistance = HumanLikeManager.Instance.RayDistance;
         RayNum = HumanLikeManager.Instance.RayNum;
-        RayStartRadius = HumanLikeManager.Instance.RayStartRaduis;
+        RayStartRadius = HumanLikeManager.Instance.RayStartRadius;
         MoveSpeed = HumanLikeManager.Instance.MoveSpeed;
         if(RayNum <= 0)
         {
@@ -186,7 +186,7 @@ public class HumanLike : MonoBehaviour
             Debug.DrawLine(transform.position + ray.direction * RayStartRadius, CheckPoints[i], Color.red);
             Lines[i].UseLine();
             var line = Lines[i].LineRenderer;
-            var lineWidth = HumanLikeManager.Instance.LineWitdh;
+            var lineWidth = HumanLikeManager.Instance.LineWidth;
             line.endWidth = line.startWidth = lineWidth;
             Lines[i].LineRenderer.SetPosition(0, ray.origin);
             Lines[i].LineRenderer.SetPosition(1, ray.origin + ray.direction * RayDistance);
@@ -228,7 +228,7 @@ public class HumanLike : MonoBehaviour
         Debug.DrawLine(CheckPoints[maxMatchIndex], MoveTarget.transform.position, Color.blue);
         DulationLine.UseLine();
         var dulationLine = DulationLine.LineRenderer;
-        var dulationLineWidth = HumanLikeManager.Instance.LineWitdh;
+        var dulationLineWidth = HumanLikeManager.Instance.LineWidth;
         DulationLine.LineRenderer.endWidth = dulationLine.startWidth = dulationLineWidth;
         DulationLine.LineRenderer.SetPosition(0, dulationStart);
         DulationLine.LineRenderer.SetPosition(1, dulationEnd);
@@ -236,7 +236,7 @@ public class HumanLike : MonoBehaviour
         Debug.DrawLine(nextRayStart, nextRayDulation, Color.green);
         MoveDirLine.UseLine();
         var moveDirLine = MoveDirLine.LineRenderer;
-        var moveDirLineWidth = HumanLikeManager.Instance.LineWitdh;
+        var moveDirLineWidth = HumanLikeManager.Instance.LineWidth;
         MoveDirLine.LineRenderer.endWidth = moveDirLine.startWidth = moveDirLineWidth;
         MoveDirLine.LineRenderer.SetPosition(0, nextRayStart);
         MoveDirLine.LineRenderer.SetPosition(1, nextRayDulation);
@@ -309,7 +309,7 @@ public class HumanLike : MonoBehaviour
         var sceneManager = SceneManager.Instance;
         if(sceneManager.GameMode == SceneManager.GameModeEnum.Play)
         {
-            SetPlayMove();
+            SetPlayMode();
         }
         else
         {
@@ -317,7 +317,7 @@ public class HumanLike : MonoBehaviour
         }
     }
 
-    public void SetPlayMove()
+    public void SetPlayMode()
     {
         PlayMode = PlayModeEnum.Play;
     }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class HumanLikeManager : MonoBehaviour {
     public static HumanLikeManager Instance;
 	[SerializeField] private float _LineWidth;
-    public float LineWitdh { get { return _LineWidth; } }
+    public float LineWidth { get { return _LineWidth; } }
     [SerializeField] private Slider LineWidthSlider;
     [SerializeField] private Text LineWidthText;
     [SerializeField] private float _MoveSpeed;
@@ -24,7 +24,7 @@ public class HumanLikeManager : MonoBehaviour {
     [SerializeField] private Slider RayDistanceSlider;
     [SerializeField] private Text RayDistanceText;
     [SerializeField] private float _RayStartRadius;
-    public float RayStartRaduis { get { return _RayStartRadius; } }
+    public float RayStartRadius { get { return _RayStartRadius; } }
     [SerializeField] private Slider RayStartRadiusSlider;
     [SerializeField] private Text RayStartRadiusText;
     // Use this for initialization
