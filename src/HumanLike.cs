@@ -109,7 +109,7 @@ public class HumanLike : MonoBehaviour
 
         // The mask is overwritten with this object's own layer, so agents only sense colliders on
         // their layer and the inspector value is ignored.
-        RayMask = 1 << this.gameObject.layer;
+        RayMask = 1 << gameObject.layer;
 
         var lineObj = new GameObject();
         lineObj.transform.parent = transform;
@@ -186,8 +186,7 @@ public class HumanLike : MonoBehaviour
             Debug.DrawLine(transform.position + ray.direction * RayStartRadius, CheckPoints[i], Color.red);
             Lines[i].UseLine();
             var line = Lines[i].LineRenderer;
-            var lineWidth = HumanLikeManager.Instance.LineWidth;
-            line.endWidth = line.startWidth = lineWidth;
+            line.endWidth = line.startWidth = HumanLikeManager.Instance.LineWidth;
             Lines[i].LineRenderer.SetPosition(0, ray.origin);
             Lines[i].LineRenderer.SetPosition(1, ray.origin + ray.direction * RayDistance);
         }
@@ -195,7 +194,7 @@ public class HumanLike : MonoBehaviour
         float maxMatchNewDir = 0.0f;
         int maxMatchIndex = 0;
         var result = Vector3.zero;
-        for (int i = 0; i < (CheckPoints.Length); i++)
+        for (int i = 0; i < CheckPoints.Length; i++)
         {
             var targetDir = transform.position - MoveTarget.transform.position;
             targetDir = targetDir.normalized;
@@ -228,16 +227,14 @@ public class HumanLike : MonoBehaviour
         Debug.DrawLine(CheckPoints[maxMatchIndex], MoveTarget.transform.position, Color.blue);
         DulationLine.UseLine();
         var dulationLine = DulationLine.LineRenderer;
-        var dulationLineWidth = HumanLikeManager.Instance.LineWidth;
-        DulationLine.LineRenderer.endWidth = dulationLine.startWidth = dulationLineWidth;
+        dulationLine.endWidth = dulationLine.startWidth = HumanLikeManager.Instance.LineWidth;
         DulationLine.LineRenderer.SetPosition(0, dulationStart);
         DulationLine.LineRenderer.SetPosition(1, dulationEnd);
 
         Debug.DrawLine(nextRayStart, nextRayDulation, Color.green);
         MoveDirLine.UseLine();
         var moveDirLine = MoveDirLine.LineRenderer;
-        var moveDirLineWidth = HumanLikeManager.Instance.LineWidth;
-        MoveDirLine.LineRenderer.endWidth = moveDirLine.startWidth = moveDirLineWidth;
+        moveDirLine.endWidth = moveDirLine.startWidth = HumanLikeManager.Instance.LineWidth;
         MoveDirLine.LineRenderer.SetPosition(0, nextRayStart);
         MoveDirLine.LineRenderer.SetPosition(1, nextRayDulation);
 
